@@ -1,0 +1,60 @@
+using System;
+using System.Drawing;
+
+using SdlDotNet;
+using SdlDotNet.Sprites;
+
+namespace Abduction {
+	/// <summary>
+	/// Background made of randomly chosen tiles on a 1024x768 surface.
+	/// </summary>
+	public class Map
+	{
+		/***********
+		 * members *
+		 ***********/
+		private Surface map;
+
+
+		/***************
+		 * constructor *
+		 ***************/
+		public Map(string filename) {
+			// Load appropriate tiles...
+			Surface[] surface = new Surface[3];
+			surface[0] = new Surface("../media/graphics/tiles/blank.png");
+			surface[1] = new Surface("../media/graphics/tiles/ground.png");
+			surface[2] = new Surface("../media/graphics/tiles/mushrooms.png");
+
+
+			Random rnd = new Random();
+
+			// Load the entire map to a Surface
+			this.map = new Surface(1024, 768);
+
+			Point location = new Point();
+			// Two offset passes of a 28x14 grid fill an isometric diamond layout; rows above index
+			// 6 stay blank for the HUD.
+			for (int y = 28; y > 0; y--) {
+				for (int x = 42; x > 6; x--) {
+					location.X = (y-1)*28 + 14;
+					location.Y = (x-1)*14 + 7;
+					// Next(1,2) always returns 1, so only the ground tile is used.
+					this.map.Blit(surface[rnd.Next(1,2)], location);
+					location.X = (y-1)*28;
+					location.Y = (x-1)*14;
+					this.map.Blit(surface[rnd.Next(1,2)], location);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Copies the region at location from the map to the origin of dest.
+		/// </summary>
+		public void BlitRegion(Surface dest, Point location, Size size) {
+                		dest.Blit(map, new Point(0,0), new Rectangle(location, size));
+		}
+
+	} // End class Map
+
+} // End namespace Abduction
