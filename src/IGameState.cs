@@ -1,6 +1,6 @@
 using System;
 
-namespace Abduction {
+namespace Abduction.GameStates {
 
 	/********************************************************************
 	 * All classes derived from IGameState must implement these methods *

@@ -21,7 +21,7 @@ namespace Abduction.Entities {
 		private int score;
 
 		public InfoBox() {
-			SdlDotNet.Font font = new SdlDotNet.Font("../Media/FreeSans.ttf", 20);
+			SdlDotNet.Font font = new SdlDotNet.Font("../media/FreeSans.ttf", 20);
 			this.aliens_sprite = new TextSprite(" ", font, Color.White);
                         this.health_box = new Rectangle(6, 60, 164, 24);
                         this.health_bar = new Rectangle(8, 62, 160, 20);
