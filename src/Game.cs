@@ -54,9 +54,8 @@ namespace Abduction
 		{			
 			GameStates.IGameState currentState = null;
 			
-			// Run goes straight to PlayState; IntroState is reached only if something else changes
-			// to it.
-			ChangeState(new GameStates.PlayState());
+			// Run starts with the intro, which leads on to PlayState.
+			ChangeState(new GameStates.IntroState());
 			
 			// Blocks until the application quits; every state still on the stack is then stopped
 			// from the top down.

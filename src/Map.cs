@@ -39,11 +39,11 @@ namespace Abduction {
 				for (int x = 42; x > 6; x--) {
 					location.X = (y-1)*28 + 14;
 					location.Y = (x-1)*14 + 7;
-					// Next(1,2) always returns 1, so only the ground tile is used.
-					this.map.Blit(surface[rnd.Next(1,2)], location);
+					// Next(1,3) picks the ground or the mushroom tile.
+					this.map.Blit(surface[rnd.Next(1,3)], location);
 					location.X = (y-1)*28;
 					location.Y = (x-1)*14;
-					this.map.Blit(surface[rnd.Next(1,2)], location);
+					this.map.Blit(surface[rnd.Next(1,3)], location);
 				}
 			}
 		}

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
+using Abduction.Entities;
 using Abduction.GameStates;
 using SdlDotNet;
 using Xunit;
@@ -50,6 +52,22 @@ namespace Abduction.Tests
 			return found;
 		}
 
+		/// <summary>
+		/// Moves the aliens and tanks, all but keep, to the bottom left corner, out of the way.
+		/// </summary>
+		static void ClearTheWay(params IEntity[] keep)
+		{
+			foreach (IEntity each in Live("Alien").Concat(Live("Tank")).Except(keep))
+			{
+				each.Location = new Point(40, 560);
+			}
+		}
+
+		static Player Craft()
+		{
+			return ((PlayState)Game.GetReference().GetCurrentState()).PlayerEntity;
+		}
+
 		[Fact]
 		public void PlayStartsWithTheCraftTenAliensTwoTanksAndTheHud()
 		{
@@ -60,6 +78,26 @@ namespace Abduction.Tests
 			Assert.Equal(10, Live("Alien").Count);
 			Assert.Equal(2, Live("Tank").Count);
 			Assert.Single(Live("InfoBox"));
+		}
+
+		[Fact]
+		public void TractorBeamCapturesAnAlienSomeWayOffAndEveryFifthCaptureAddsATank()
+		{
+			Game game = StartPlay();
+			Player craft = Craft();
+			Alien alien = (Alien)Live("Alien")[0];
+			alien.AllowMovement = false;
+			alien.Location = new Point(craft.Location.X + 60, craft.Location.Y);
+			ClearTheWay(alien);
+			craft.Score = 4;
+
+			game.OnMouseButtonDown(null, new MouseButtonEventArgs(MouseButton.SecondaryButton, alien.Location.X, alien.Location.Y));
+			Tick(20);
+
+			Assert.Equal(5, craft.Score);
+			Assert.DoesNotContain(alien, Live("Alien"));
+			Assert.Equal(10, Live("Alien").Count);
+			Assert.Equal(3, Live("Tank").Count);
 		}
 	}
 }

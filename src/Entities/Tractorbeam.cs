@@ -73,9 +73,8 @@ namespace Abduction.Entities {
 			var em = (System.Collections.IEnumerator) EntityManager.GetReference().GetEnumerator();
 			while (em.MoveNext()) {
 				IEntity entity = (IEntity) em.Current;
-				// Any entity other than the beam stops it, including the player sprite it starts
-				// on top of.
-				if (((Object) entity != (Object) this) && me.IntersectsWith(other = entity.GetSprite()) == true) {
+				// Any entity other than the beam and the craft that fires it stops it.
+				if (((Object) entity != (Object) this) && entity.TypeName != "Player" && me.IntersectsWith(other = entity.GetSprite()) == true) {
 					EntityManager.GetReference().RemoveEntity(this);
 					if (entity.TypeName == "Alien") {
 						EntityManager.GetReference().RemoveEntity(entity);
