@@ -56,26 +56,4 @@ namespace SdlDotNet
 			}
 		}
 	}
-
-	public class Font
-	{
-		internal readonly IntPtr Handle;
-
-		public Font(string file, int size)
-		{
-			if (SdlTtf.TTF_WasInit() == 0 && SdlTtf.TTF_Init() != 0)
-			{
-				throw new InvalidOperationException(Sdl.SDL_GetError());
-			}
-			Handle = Video.Checked(SdlTtf.TTF_OpenFont(file, size));
-		}
-
-		~Font()
-		{
-			if (Handle != IntPtr.Zero)
-			{
-				SdlTtf.TTF_CloseFont(Handle);
-			}
-		}
-	}
 }

@@ -1,7 +1,6 @@
 // The project's own stand-in for the SdlDotNet library: only the members that the game calls,
 // handing on to SDL 1.2 through Tao.Sdl.
 using System;
-using System.Collections.Generic;
 using Tao.Sdl;
 
 namespace SdlDotNet
