@@ -22,6 +22,11 @@ namespace Abduction.Entities
 
 		bool allowMotion = true;
 
+		/// <summary>
+		/// One generator for every alien: generators made in the same clock tick share a seed.
+		/// </summary>
+		private static System.Random random = new System.Random();
+
         ////////////////////////////////////////////////////////////////////////
         // Constructor
         ////////////////////////////////////////////////////////////////////////
@@ -65,9 +70,7 @@ namespace Abduction.Entities
 			}
 
 			Point newLocation = new Point();
-            // A fresh Random each tick is seeded from the clock, so aliens created or ticked close
-            // together can choose the same numbers.
-            System.Random r = new System.Random();
+            System.Random r = random;
 
             // Speed scales with frame time: 60 elapsed ticks give ticksSince 6, yMove 2, xMove 4.
             // Under 30 elapsed ticks, yMove is 0 and the alien does not move.

@@ -15,6 +15,8 @@ namespace Abduction.Entities {
 		private AnimatedSprite sprite = new AnimatedSprite();
 		bool allowMotion = true;
 		bool fireOn = true;
+		// One generator for every tank: generators made in the same clock tick share a seed.
+		private static Random random = new Random();
 
                 public Tank() {
                         // Animated sprite setup...
@@ -43,7 +45,7 @@ namespace Abduction.Entities {
 			if (allowMotion == false) return;
 
 			Point target = new Point();
-			Random r = new Random();
+			Random r = random;
 
 			// Calculate incremental movement based on tick count
 			// 1 px / 10 ms = 100 px / second == Move at 100px/second
