@@ -102,11 +102,12 @@ namespace Abduction.Entities
                             // checked.
                             return;
 						}
-                        // If we hit another (LASER) beam, both beams die.
+                        // If we hit another (LASER) beam, both beams die and nothing more is checked.
                         else if (possibleCollider.TypeName == "LaserBeam")
                         {
                             EntityManager.GetReference().RemoveEntity(this);
                             EntityManager.GetReference().RemoveEntity(possibleCollider);
+                            return;
                         }
 					}
 				}

@@ -58,8 +58,9 @@ namespace Abduction.Entities
 
 			// Elapsed ticks over 4: 40 ticks move 10 px, twice the alien beam's speed.
 			int ticksSince = e.TicksElapsed / 4;
-			location.X += (int)(Math.Cos(angle) * ticksSince);
-			location.Y += (int)(Math.Sin(angle) * ticksSince);
+			// Each axis moves by the whole pixels of the distance so far, so the beam keeps its angle.
+			location.X += (int)(Math.Cos(angle) * (travelled + ticksSince)) - (int)(Math.Cos(angle) * travelled);
+			location.Y += (int)(Math.Sin(angle) * (travelled + ticksSince)) - (int)(Math.Sin(angle) * travelled);
 
 			travelled += ticksSince;
 

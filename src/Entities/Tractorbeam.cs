@@ -49,10 +49,10 @@ namespace Abduction.Entities {
 			// Calculate movement
 			int inc = e.TicksElapsed / 6;
 
-			// Each axis is truncated to whole pixels, so at shallow angles the smaller component
-			// can round to zero on short ticks.
-			location.X += (int) (Math.Cos(angle) * inc);
-			location.Y += (int) (Math.Sin(angle) * inc);
+			// Each axis moves by the whole pixels of the distance so far, so the fractions add up
+			// and the beam keeps its angle.
+			location.X += (int) (Math.Cos(angle) * (travelled + inc)) - (int) (Math.Cos(angle) * travelled);
+			location.Y += (int) (Math.Sin(angle) * (travelled + inc)) - (int) (Math.Sin(angle) * travelled);
 			// Counts the full step, not the truncated pixels, so the lifetime is the same at every
 			// angle: 150 units is about 900 ms at 6 ticks per unit.
 			travelled += inc;
@@ -86,6 +86,8 @@ namespace Abduction.Entities {
 						IEntity new_entity = new Alien();
 						new_entity.Location = new Point((28 * rnd.Next(1,28) + 14), (14 * rnd.Next(13,42) + 7));
 					}
+					// The first entity touched uses up the beam.
+					return;
 				}
 			}
 		}
