@@ -10,9 +10,11 @@ namespace Abduction {
                 public static int Main(String[] argv) {
 		/* if an instance is already running, we shouldn't start another */
                 if (CheckInstance() == null) {
-    		        // Messages below WARNING are dropped for normal runs.
+                        Game game = Game.GetReference();
+    		        // Messages below WARNING are dropped for normal runs; set after Game's constructor,
+    		        // which logs everything by default.
     		        Logger.GetReference().MaxLevel = Logger.Level.WARNING;
-                        Game.GetReference().Run();
+                        game.Run();
 		}
 		
 		return 0;
@@ -28,7 +30,7 @@ namespace Abduction {
 				if (test.Id != me.Id) {
 		                	if (
 		                		Assembly.GetExecutingAssembly().Location.Replace("/", "\\") ==
-		                		me.MainModule.FileName
+		                		test.MainModule.FileName
 						)
 							return test;
 				}
