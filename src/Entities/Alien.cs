@@ -70,7 +70,6 @@ namespace Abduction.Entities
 			}
 
 			Point newLocation = new Point();
-            System.Random r = random;
 
             // Speed scales with frame time: 60 elapsed ticks give ticksSince 6, yMove 2, xMove 4.
             // Under 30 elapsed ticks, yMove is 0 and the alien does not move.
@@ -104,7 +103,7 @@ namespace Abduction.Entities
 				sprite.Animate = true;
 				// Values 0 to 4; 0 means stand still for this tick and clears Animate, so another
 				// direction is chosen next tick.
-				direction = r.Next(5);
+				direction = random.Next(5);
 			}
 
             switch (direction)
@@ -158,7 +157,7 @@ namespace Abduction.Entities
 
 			// A 13 in 100 chance per tick (values 87 to 99) to play the alien sound, loaded from
 			// disk each time.
-			if (r.Next(100) > 86)
+			if (random.Next(100) > 86)
 			{
 				Sound alienSound = new Sound("../media/sound/alien1.wav");
 				alienSound.Play();

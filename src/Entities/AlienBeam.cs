@@ -90,8 +90,7 @@ namespace Abduction.Entities
 
 								// Replacing the state stops the current play state and shows the
 								// end screen.
-								GameStates.EndgameState endState = new Abduction.GameStates.EndgameState();
-                                Game.GetReference().ChangeState(endState);
+                                Game.GetReference().ChangeState(new GameStates.EndgameState());
                             }
                             else
                             {

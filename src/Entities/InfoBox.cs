@@ -78,7 +78,7 @@ namespace Abduction.Entities {
 			// Draw box
 			surface.DrawBox(health_box, Color.White);
 			// Draw health
-			Rectangle new_rect = new Rectangle((Point) health_bar.Location, (Size) health_bar.Size);
+			Rectangle new_rect = new Rectangle(health_bar.Location, health_bar.Size);
 			surface.DrawFilledBox(health_bar, Color.Black);
 			// Health is a percentage of the 160 px bar: health 50 gives an 80 px red fill.
 			new_rect.Width = (int) (health_bar.Width * ((float) health  / 100));

@@ -45,7 +45,6 @@ namespace Abduction.Entities {
 			if (allowMotion == false) return;
 
 			Point target = new Point();
-			Random r = random;
 
 			// Calculate incremental movement based on tick count
 			// 1 px / 10 ms = 100 px / second == Move at 100px/second
@@ -69,9 +68,9 @@ namespace Abduction.Entities {
 			// If Animation is stopped, Set a random direction to move in for this iteration...
 			if (this.sprite.Animate == false) {
 				this.sprite.Animate = true;
-				// A stopped animation marks the end of a step; r.Next(5) gives 0..4, and 0 means
-				// stand still.
-				this.direction = r.Next(5);
+				// A stopped animation marks the end of a step; random.Next(5) gives 0..4, and 0
+				// means stand still.
+				this.direction = random.Next(5);
 			}
 
 			// Move in the appropriate direction, and set the sprite facing...
@@ -82,23 +81,23 @@ namespace Abduction.Entities {
 					break;
 				case 1:		// Up Left
 					this.sprite.CurrentAnimation = "UpLeft";
-					target.X = (int) this.Location.X - incX;
-					target.Y = (int) this.Location.Y - incY;
+					target.X = this.Location.X - incX;
+					target.Y = this.Location.Y - incY;
 					break;
 				case 2:		// Up Right
 					this.sprite.CurrentAnimation = "UpRight";
-					target.X = (int) this.Location.X + incX;
-					target.Y = (int) this.Location.Y - incY;
+					target.X = this.Location.X + incX;
+					target.Y = this.Location.Y - incY;
 					break;
 				case 3:		// Down Right
 					this.sprite.CurrentAnimation = "UpRight";
-					target.X = (int) this.Location.X + incX;
-					target.Y = (int) this.Location.Y + incY;
+					target.X = this.Location.X + incX;
+					target.Y = this.Location.Y + incY;
 					break;
 				case 4:		// Down Left
 					this.sprite.CurrentAnimation = "UpLeft";
-					target.X = (int) this.Location.X - incX;
-					target.Y = (int) this.Location.Y + incY;
+					target.X = this.Location.X - incX;
+					target.Y = this.Location.Y + incY;
 					break;
 			}
 
@@ -124,7 +123,7 @@ namespace Abduction.Entities {
 					beam.Location = Location;
 					// AlienBeam Angle needs to consider the direction the tank is facing when firing...
 					if (direction == 0)
-						direction = r.Next(1, 5); // Make sure we are going in some direction
+						direction = random.Next(1, 5); // Make sure we are going in some direction
 					switch(this.direction) {
 						case 1:
 							beam.Angle = 150 * Math.PI/180;
@@ -154,7 +153,7 @@ namespace Abduction.Entities {
 			}
 
 			// Play an AlienSfx sometimes...
-			if (r.Next(100) > 86) {
+			if (random.Next(100) > 86) {
 				Sound sfx = new Sound("../media/sound/alien2.wav");
 				sfx.Play();
 			}

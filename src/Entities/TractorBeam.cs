@@ -66,15 +66,14 @@ namespace Abduction.Entities {
 
 			// Check for collisions with other Entities
 			// If another entity is hit, remove the beam; if it is an Alien, remove it too
-			Sprite other;
 			Sprite me = GetSprite();
 			// The beam and any alien are removed while the manager is still being enumerated, so
 			// RemoveEntity must tolerate that.
-			var em = (System.Collections.IEnumerator) EntityManager.GetReference().GetEnumerator();
+			var em = EntityManager.GetReference().GetEnumerator();
 			while (em.MoveNext()) {
-				IEntity entity = (IEntity) em.Current;
+				IEntity entity = em.Current;
 				// Any entity other than the beam and the craft that fires it stops it.
-				if (((Object) entity != (Object) this) && entity.TypeName != "Player" && me.IntersectsWith(other = entity.GetSprite()) == true) {
+				if (entity != this && entity.TypeName != "Player" && me.IntersectsWith(entity.GetSprite())) {
 					EntityManager.GetReference().RemoveEntity(this);
 					if (entity.TypeName == "Alien") {
 						EntityManager.GetReference().RemoveEntity(entity);

@@ -65,8 +65,6 @@ namespace Abduction.GameStates
 				initialTick = e.Tick;
 			}
 			
-			int presentTick = e.Tick;
-			
 			screen.Fill(Color.Black);
 			screen.Blit(surface);
 
