@@ -108,7 +108,7 @@ namespace Abduction.Entities {
 			}
 			set {
 				location = value;
-				Logger.GetReference().Write(Logger.Level.DEBUG - 2, "TractorBeam {0}: location: {1}", this.GetHashCode(), location);
+				Logger.GetReference().Write(Logger.Level.ERROR, "TractorBeam {0}: location: {1}", this.GetHashCode(), location);
 			}
 		}
 		public string TypeName {
@@ -142,7 +142,7 @@ namespace Abduction.Entities {
 				angle = value;
 				rotsprite = new Surface(sprite);
 				rotsprite.Rotate((int) (angle * 180/Math.PI));
-				Logger.GetReference().Write(Logger.Level.DEBUG - 2, "TractorBeam {0}: angle: {1}", this.GetHashCode(), angle);
+				Logger.GetReference().Write(Logger.Level.ERROR, "TractorBeam {0}: angle: {1}", this.GetHashCode(), angle);
 			}
 		}
 	} // End TractorBeam subclass
