@@ -21,10 +21,10 @@ namespace Abduction {
 		 ***************/
 		public Map(string filename) {
 			// Load appropriate tiles...
-			Surface[] surface = new Surface[3];
-			surface[0] = new Surface("../media/graphics/tiles/blank.png");
-			surface[1] = new Surface("../media/graphics/tiles/ground.png");
-			surface[2] = new Surface("../media/graphics/tiles/mushrooms.png");
+			Surface[] tiles = new Surface[3];
+			tiles[0] = new Surface("../media/graphics/tiles/blank.png");
+			tiles[1] = new Surface("../media/graphics/tiles/ground.png");
+			tiles[2] = new Surface("../media/graphics/tiles/mushrooms.png");
 
 
 			Random rnd = new Random();
@@ -35,15 +35,15 @@ namespace Abduction {
 			Point location = new Point();
 			// Two offset passes of a 28x14 grid fill an isometric diamond layout; rows above index
 			// 6 stay blank for the HUD.
-			for (int y = 28; y > 0; y--) {
-				for (int x = 42; x > 6; x--) {
-					location.X = (y-1)*28 + 14;
-					location.Y = (x-1)*14 + 7;
+			for (int x = 28; x > 0; x--) {
+				for (int y = 42; y > 6; y--) {
+					location.X = (x-1)*28 + 14;
+					location.Y = (y-1)*14 + 7;
 					// Next(1,3) picks the ground or the mushroom tile.
-					this.map.Blit(surface[rnd.Next(1,3)], location);
-					location.X = (y-1)*28;
-					location.Y = (x-1)*14;
-					this.map.Blit(surface[rnd.Next(1,3)], location);
+					this.map.Blit(tiles[rnd.Next(1,3)], location);
+					location.X = (x-1)*28;
+					location.Y = (y-1)*14;
+					this.map.Blit(tiles[rnd.Next(1,3)], location);
 				}
 			}
 		}
