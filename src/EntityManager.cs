@@ -53,9 +53,9 @@ namespace Abduction
 			// Entities are ticked before queued inserts and removals run, so an entity added or
 			// removed during this loop only takes effect after it ends, keeping the list unchanged
 			// while it is enumerated.
-			foreach (IEntity e1 in entities)
+			foreach (IEntity entity in entities)
 			{
-			    e1.OnTick (sender, e);
+			    entity.OnTick (sender, e);
 			}
 
 			// On a clear, pending adds and removals are discarded too, so an entity queued this
@@ -65,9 +65,9 @@ namespace Abduction
 				this.new_entities.Clear();
 				this.dead_entities.Clear();
 
-				foreach(IEntity e1 in entities)
+				foreach(IEntity entity in entities)
 				{
-					Logger.GetReference().Write(Logger.Level.WARNING, "Entity disposed: {0} ({1})", e1.GetHashCode(), e1.TypeName);
+					Logger.GetReference().Write(Logger.Level.WARNING, "Entity disposed: {0} ({1})", entity.GetHashCode(), entity.TypeName);
 				}
 
 				entities.Clear();
@@ -81,11 +81,11 @@ namespace Abduction
 		
 		public void Draw(Surface target)
 		{
-			foreach (IEntity e1 in entities)
+			foreach (IEntity entity in entities)
 			{
 				// The format names {3}, so the Z value passed as {2} never appears in the message.
-				Logger.GetReference().Write(Logger.Level.INFO, "entity {0} ({1}): location {3}", e1.GetHashCode(), e1.TypeName, e1.Z, e1.Location);
-				e1.Draw(target);
+				Logger.GetReference().Write(Logger.Level.INFO, "entity {0} ({1}): location {3}", entity.GetHashCode(), entity.TypeName, entity.Z, entity.Location);
+				entity.Draw(target);
 			}
 		}
 		

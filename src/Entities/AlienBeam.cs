@@ -57,12 +57,12 @@ namespace Abduction.Entities
 			SdlDotNet.Sprites.Sprite ourSprite = this.GetSprite();
             // Iterating the live list directly is possible because RemoveEntity and new entities
             // are only queued, so the list does not change during this loop.
-            System.Collections.Generic.IEnumerator<IEntity> eManager = EntityManager.GetReference().GetEnumerator();
+            System.Collections.Generic.IEnumerator<IEntity> entities = EntityManager.GetReference().GetEnumerator();
 
 			// loop through all existing entities.. see if we're colliding with anything.
-			while (eManager.MoveNext())
+			while (entities.MoveNext())
 			{
-				IEntity possibleCollider = eManager.Current;
+				IEntity possibleCollider = entities.Current;
 				if (possibleCollider != this)
 				{
 					if (ourSprite.IntersectsWith(possibleCollider.GetSprite()))
@@ -84,9 +84,9 @@ namespace Abduction.Entities
 							{
                                 EntityManager.GetReference().RemoveEntity(possibleCollider);
                                 
-                                Explosion ex_ = new Explosion(possibleCollider.Z);
+                                Explosion explosion = new Explosion(possibleCollider.Z);
                                 // The explosion is placed 28 px above the player's location.
-                                ex_.Location = new Point(possibleCollider.Location.X, possibleCollider.Location.Y - 28);
+                                explosion.Location = new Point(possibleCollider.Location.X, possibleCollider.Location.Y - 28);
 
 								// Replacing the state stops the current play state and shows the
 								// end screen.
@@ -94,8 +94,8 @@ namespace Abduction.Entities
                             }
                             else
                             {
-                                Explosion ex_ = new Explosion(possibleCollider.Z);
-                                ex_.Location = ourSprite.Center;
+                                Explosion explosion = new Explosion(possibleCollider.Z);
+                                explosion.Location = ourSprite.Center;
                             }
                             // One player hit uses up the beam, so no further collisions are
                             // checked.

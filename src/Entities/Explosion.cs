@@ -25,8 +25,8 @@ namespace Abduction.Entities {
 			zorder = z;
 			Surface animation = new Surface("../media/graphics/sprites/boom.png");
                         // The sheet is cut into 28x56 frames, each shown for 100 ms.
-                        SurfaceCollection uploadImages = new SurfaceCollection(animation, new Size(28, 56), 0);
-                        this.sprite.Animations.Add("Explode", new Animation(uploadImages, 100));
+                        SurfaceCollection frames = new SurfaceCollection(animation, new Size(28, 56), 0);
+                        this.sprite.Animations.Add("Explode", new Animation(frames, 100));
                         this.sprite.TransparentColor = Color.Magenta;
                         this.sprite.CurrentAnimation = "Explode";
 			this.sprite.Animate = true;

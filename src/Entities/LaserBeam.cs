@@ -75,11 +75,11 @@ namespace Abduction.Entities
 			SdlDotNet.Sprites.Sprite ourSprite = this.GetSprite();
 
 			// iterate through all existing entities.. see if we're colliding with anything.
-			System.Collections.Generic.IEnumerator<IEntity> eManager = EntityManager.GetReference().GetEnumerator();
+			System.Collections.Generic.IEnumerator<IEntity> entities = EntityManager.GetReference().GetEnumerator();
 
-			while (eManager.MoveNext())
+			while (entities.MoveNext())
 			{
-				IEntity possibleCollider = eManager.Current;
+				IEntity possibleCollider = entities.Current;
 
 				if (possibleCollider != this)
 				{
@@ -94,8 +94,8 @@ namespace Abduction.Entities
 							EntityManager.GetReference().RemoveEntity(possibleCollider);
 
 							// The explosion takes the tank's Z so it draws at the tank's depth.
-							Entities.Explosion ex_ = new Entities.Explosion(possibleCollider.Z);
-							ex_.Location = possibleCollider.Location;
+							Entities.Explosion explosion = new Entities.Explosion(possibleCollider.Z);
+							explosion.Location = possibleCollider.Location;
 						}
 						// Kill the Alien's beam too!
 						else if (possibleCollider.TypeName == "AlienBeam")

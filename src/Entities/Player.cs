@@ -18,9 +18,9 @@ namespace Abduction.Entities {
 		public Player() {
 			// Animated sprite setup...
 			Surface animation = new Surface("../media/graphics/sprites/player.png");
-                        SurfaceCollection uploadImages = new SurfaceCollection(animation, new Size(56, 56), 0);
+                        SurfaceCollection frames = new SurfaceCollection(animation, new Size(56, 56), 0);
 
-                        this.sprite.Animations.Add("Rotate", new Animation(uploadImages, 60));
+                        this.sprite.Animations.Add("Rotate", new Animation(frames, 60));
 
                         this.sprite.TransparentColor = Color.Magenta;
                         this.sprite.CurrentAnimation = "Rotate";

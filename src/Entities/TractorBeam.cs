@@ -69,9 +69,9 @@ namespace Abduction.Entities {
 			Sprite me = GetSprite();
 			// The beam and any alien are removed while the manager is still being enumerated, so
 			// RemoveEntity must tolerate that.
-			var em = EntityManager.GetReference().GetEnumerator();
-			while (em.MoveNext()) {
-				IEntity entity = em.Current;
+			var entities = EntityManager.GetReference().GetEnumerator();
+			while (entities.MoveNext()) {
+				IEntity entity = entities.Current;
 				// Any entity other than the beam and the craft that fires it stops it.
 				if (entity != this && entity.TypeName != "Player" && me.IntersectsWith(entity.GetSprite())) {
 					EntityManager.GetReference().RemoveEntity(this);

@@ -106,11 +106,11 @@ namespace Abduction.GameStates {
 			// Calculate the player location
 			Point cpoint = this.playerEntity.Location;	// Use as temporary holder for new point...
 			// Speed is one pixel per 8 ms; ticks shorter than 8 ms move nothing.
-			int tpPx = e.TicksElapsed / 8;	// How much to move this tick, based on speed.
-			if (moveLeft == true)  { cpoint.X -= tpPx; }
-			if (moveRight == true) { cpoint.X += tpPx; }
-			if (moveUp == true)    { cpoint.Y -= tpPx; }
-			if (moveDown == true)  { cpoint.Y += tpPx; }
+			int step = e.TicksElapsed / 8;	// How much to move this tick, based on speed.
+			if (moveLeft == true)  { cpoint.X -= step; }
+			if (moveRight == true) { cpoint.X += step; }
+			if (moveUp == true)    { cpoint.Y -= step; }
+			if (moveDown == true)  { cpoint.Y += step; }
 			playerEntity.Location = cpoint;
 
 			// Check if laser is firing, and fire it if so...
